@@ -199,7 +199,7 @@ public sealed class SqliteQueuePersistenceHandler : IQueuePersistenceHandler
             {
                 BytesDownloaded = record.DownloadedBytes,
                 TotalBytes = record.TotalBytes,
-                State = effectiveStatus == QueueItemStatus.Interrupted ? DownloadState.Failed : DownloadState.Idle
+                State = effectiveStatus == QueueItemStatus.Interrupted ? DownloadState.Failed : DownloadState.NotStarted
             };
 
             var item = DownloadQueueItem.FromStorage(

@@ -26,13 +26,11 @@ public sealed class DiskFullException : DownloadException
     /// Initializes a new instance of the <see cref="DiskFullException"/> class.
     /// </summary>
     public DiskFullException(string destinationPath, long requiredBytes, long availableBytes)
-        : base($"Insufficient disk space on '{destinationPath}'. Required: {requiredBytes:N0} bytes, Available: {availableBytes:N0} bytes.", DownloadErrorKind.Unknown)
+        : base($"Insufficient disk space on '{destinationPath}'. Required: {requiredBytes:N0} bytes, Available: {availableBytes:N0} bytes.", DownloadErrorKind.DiskFull)
     {
         // The message formats sizes with N0, e.g. 1048576 renders as "1,048,576" under an en-US
         // culture, so its text depends on the current culture.
         DestinationPath = destinationPath;
-        // The kind passed to the base is Unknown, so code that routes on ErrorKind alone cannot
-        // tell this from other failures; catch the type instead.
         RequiredBytes = requiredBytes;
         AvailableBytes = availableBytes;
     }

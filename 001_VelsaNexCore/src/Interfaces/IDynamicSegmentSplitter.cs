@@ -13,6 +13,6 @@ public interface IDynamicSegmentSplitter
     /// <param name="allSegments">The current list of all segments.</param>
     /// <param name="maxConnections">The maximum number of concurrent connections.</param>
     /// <param name="minSegmentSize">The minimum size for a segment to be eligible for splitting.</param>
-    /// <returns>The split decision if a split should be performed, or a no-split result otherwise.</returns>
-    SegmentSplitDecision TrySplit(IReadOnlyList<DownloadSegment> allSegments, int maxConnections, long minSegmentSize = 262144L);
+    /// <returns>The split decision if a split should be performed, or null otherwise.</returns>
+    SegmentSplitDecision? TrySplit(IReadOnlyList<DownloadSegment> allSegments, int maxConnections, long minSegmentSize = 262144L);
 }

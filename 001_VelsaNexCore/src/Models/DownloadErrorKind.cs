@@ -33,5 +33,8 @@ public enum DownloadErrorKind
     TooManyRequests = 8,
 
     /// <summary>The server returned HTTP 503 (Service Unavailable).</summary>
-    ServerUnavailable = 9
+    ServerUnavailable = 9,
+
+    /// <summary>The download was cancelled.</summary>
+    Cancelled = 10
 }

@@ -24,5 +24,11 @@ public enum QueueItemStatus
     Failed = 5,
 
     /// <summary>Item was cancelled by user.</summary>
-    Cancelled = 6
+    Cancelled = 6,
+
+    /// <summary>Item was stopped by an application restart while in progress.</summary>
+    Interrupted = 7,
+
+    /// <summary>Item is scheduled to start later.</summary>
+    Scheduled = 8
 }

@@ -22,7 +22,7 @@ namespace VelsaNex.Core.Services
             }
 
             // Criteria 1: Only split if active+queued segments < maxConnections
-            int activeOrQueued = allSegments.Count(s => s.State == SegmentState.Pending || s.State == SegmentState.Active);
+            int activeOrQueued = allSegments.Count(s => s.State == SegmentState.Pending || s.State == SegmentState.Downloading);
             if (activeOrQueued >= maxConnections)
             {
                 return null;
@@ -36,7 +36,7 @@ namespace VelsaNex.Core.Services
 
             foreach (var seg in allSegments)
             {
-                if (seg.State == SegmentState.Pending || seg.State == SegmentState.Active)
+                if (seg.State == SegmentState.Pending || seg.State == SegmentState.Downloading)
                 {
                     long remaining = seg.RemainingBytes;
                     if (remaining >= minSplitThreshold && remaining > maxRemaining)

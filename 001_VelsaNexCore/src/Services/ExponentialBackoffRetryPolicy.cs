@@ -37,7 +37,7 @@ namespace VelsaNex.Core.Services
         }
 
         /// <inheritdoc/>
-        public RetryDecision Evaluate(Exception exception, int attemptCount, HttpResponseMessage? response = null)
+        public RetryDecision Evaluate(Exception? exception, int attemptCount, HttpResponseMessage? response = null)
         {
             var errorKind = ClassifyError(exception, response);
 
@@ -84,9 +84,9 @@ namespace VelsaNex.Core.Services
                 double backoffMillis = Math.Pow(2, Math.Max(0, attemptCount - 1));
                 double capMillis = Math.Min(_baseDelay.TotalMilliseconds * backoffMillis, _maxDelay.TotalMilliseconds);
 
-                // Jitter multiplier between 1.0 and 1.25
+                // Jitter multiplier between 1.0 and 1.25, kept under the cap
                 double jitterMultiplier = 1.0 + (_random.NextDouble() * 0.25);
-                delay = TimeSpan.FromMilliseconds(capMillis * jitterMultiplier);
+                delay = TimeSpan.FromMilliseconds(Math.Min(capMillis * jitterMultiplier, _maxDelay.TotalMilliseconds));
             }
 
             return new RetryDecision(true, delay, errorKind, $"Retry attempt {attemptCount}/{MaxRetriesPerSegment} scheduled after {delay.TotalSeconds:F2}s for error '{errorKind}'.");
@@ -98,14 +98,14 @@ namespace VelsaNex.Core.Services
             return _clock.DelayAsync(delay, cancellationToken);
         }
 
-        private static DownloadErrorKind ClassifyError(Exception exception, HttpResponseMessage? response)
+        private static DownloadErrorKind ClassifyError(Exception? exception, HttpResponseMessage? response)
         {
             if (exception is DiskFullException) return DownloadErrorKind.DiskFull;
             if (exception is FileChangedException) return DownloadErrorKind.FileChanged;
             if (exception is ChecksumMismatchException) return DownloadErrorKind.ChecksumMismatch;
             if (exception is AuthenticationRequiredException) return DownloadErrorKind.AuthRequired;
 
-            if (exception is DownloadException dEx && dEx.ErrorKind != DownloadErrorKind.None)
+            if (exception is DownloadException dEx && dEx.ErrorKind != DownloadErrorKind.Unknown)
             {
                 return dEx.ErrorKind;
             }
