@@ -166,16 +166,18 @@ public sealed class SqliteQueuePersistenceHandler : IQueuePersistenceHandler
         {
             // Reset in-progress statuses to Interrupted on startup
             var effectiveStatus = record.Status;
+            var errorMessage = record.ErrorMessage;
             // Only Downloading and Scheduled are reset; other unfinished statuses such as paused
             // or queued are kept as stored.
             if (record.Status == QueueItemStatus.Downloading || record.Status == QueueItemStatus.Scheduled)
             {
                 effectiveStatus = QueueItemStatus.Interrupted;
+                errorMessage = "Interrupted by application restart";
                 // Each interrupted record is written back before the item is built, so the
                 // database already holds Interrupted with this message if a later record throws;
                 // this method has no catch, so repository errors here reach the caller, unlike the
                 // event handlers.
-                await _repository.UpdateStatusAsync(record.Id, QueueItemStatus.Interrupted, "Interrupted by application restart", cancellationToken).ConfigureAwait(false);
+                await _repository.UpdateStatusAsync(record.Id, QueueItemStatus.Interrupted, errorMessage, cancellationToken).ConfigureAwait(false);
             }
 
             ChecksumInfo? checksum = null;
@@ -212,7 +214,7 @@ public sealed class SqliteQueuePersistenceHandler : IQueuePersistenceHandler
                 null,
                 record.CompletedAt,
                 progress,
-                record.ErrorMessage);
+                errorMessage);
 
             result.Add(item);
         }
