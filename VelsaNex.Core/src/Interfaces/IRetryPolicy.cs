@@ -19,7 +19,7 @@ public interface IRetryPolicy
     /// <param name="attemptCount">The current attempt number (1-based).</param>
     /// <param name="response">The HTTP response, if available.</param>
     /// <returns>A retry decision.</returns>
-    RetryDecision Evaluate(Exception? exception, int attemptCount, System.Net.Http.HttpResponseMessage? response = null);
+    RetryDecision Evaluate(Exception? exception, int attemptCount, HttpResponseMessage? response = null);
 
     /// <summary>
     /// Waits for the specified delay, respecting cancellation.

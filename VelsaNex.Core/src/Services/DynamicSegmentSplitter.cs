@@ -21,7 +21,7 @@ namespace VelsaNex.Core.Services
                 return null;
             }
 
-            // Criteria 1: Only split if active+queued segments < maxConnections
+            // Only split if active+queued segments < maxConnections
             int activeOrQueued = allSegments.Count(s => s.State == SegmentState.Pending || s.State == SegmentState.Downloading);
             if (activeOrQueued >= maxConnections)
             {

@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using VelsaNex.Core.Exceptions;
@@ -81,12 +83,12 @@ namespace VelsaNex.Core.Services
             else
             {
                 // Exponential backoff: base * 2^(attempt-1)
-                double backoffMillis = Math.Pow(2, Math.Max(0, attemptCount - 1));
-                double capMillis = Math.Min(_baseDelay.TotalMilliseconds * backoffMillis, _maxDelay.TotalMilliseconds);
+                double backoffMultiplier = Math.Pow(2, Math.Max(0, attemptCount - 1));
+                double cappedMillis = Math.Min(_baseDelay.TotalMilliseconds * backoffMultiplier, _maxDelay.TotalMilliseconds);
 
                 // Jitter multiplier between 1.0 and 1.25, kept under the cap
                 double jitterMultiplier = 1.0 + (_random.NextDouble() * 0.25);
-                delay = TimeSpan.FromMilliseconds(Math.Min(capMillis * jitterMultiplier, _maxDelay.TotalMilliseconds));
+                delay = TimeSpan.FromMilliseconds(Math.Min(cappedMillis * jitterMultiplier, _maxDelay.TotalMilliseconds));
             }
 
             return new RetryDecision(true, delay, errorKind, $"Retry attempt {attemptCount}/{MaxRetriesPerSegment} scheduled after {delay.TotalSeconds:F2}s for error '{errorKind}'.");
@@ -129,7 +131,7 @@ namespace VelsaNex.Core.Services
                 }
             }
 
-            if (exception is HttpRequestException || exception is System.Net.Sockets.SocketException || exception is TimeoutException || exception is System.IO.IOException)
+            if (exception is HttpRequestException || exception is SocketException || exception is TimeoutException || exception is IOException)
             {
                 return DownloadErrorKind.Network;
             }

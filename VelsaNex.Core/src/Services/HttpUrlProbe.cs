@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -88,7 +89,7 @@ namespace VelsaNex.Core.Services
         {
             var finalUri = response.RequestMessage?.RequestUri ?? originalUrl;
 
-            var headers = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IEnumerable<string>>(StringComparer.OrdinalIgnoreCase);
+            var headers = new Dictionary<string, IEnumerable<string>>(StringComparer.OrdinalIgnoreCase);
             foreach (var h in response.Headers)
             {
                 headers[h.Key] = h.Value;
